@@ -9,7 +9,7 @@ namespace Siemens.WELTADOR.Framework
     /// Gateway classes provide the interface for Service Layer clients to receive and send messages from or to 
     /// an external system.
     /// </summary>
-    public interface IGateway : System.IDisposable
+    public partial interface IGateway : System.IDisposable
     {
 
         #region Status
@@ -17,24 +17,6 @@ namespace Siemens.WELTADOR.Framework
         /// Get number of bytes received from external system.
         /// </summary>
         int ReceivedBytes { get; }
-
-        /// <summary>
-        /// Provide the capability to write program status to external system.
-        /// </summary>
-        /// <remarks>
-        /// Could be used to exchange externally defined states (e. g. OFF, STARTUP, RUN, FAULT) or
-        /// status information specific to installations like barcode readers. 
-        /// </remarks>
-        int StatusExtern { get; set; }
-
-        /// <summary>
-        /// Get program status from external system
-        /// </summary>
-        /// <remarks>
-        /// Could be used to exchange externally defined states (e. g. OFF, STARTUP, RUN, FAULT) or
-        /// status information specific to installations like barcode readers.
-        /// </remarks>
-        int StatusPartner { get; set; }
 
         /// <summary>
         /// Provide the number of messages received (with defined and undefined message type)
@@ -75,10 +57,6 @@ namespace Siemens.WELTADOR.Framework
         /// </summary>
         void Open();
 
-        /// <summary>
-        /// Close the connection between gateway and external system.
-        /// </summary>
-        void Close();
         #endregion
 
         #region Message transfer

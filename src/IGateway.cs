@@ -3,7 +3,7 @@ namespace Siemens.WELTADOR.Framework
 	/// <summary>
 	/// Zusammenfassung für IGateway.
 	/// </summary>
-	public interface IGateway
+	public partial interface IGateway
 	{
 		/// <summary>
 		/// Status values; MiAbstract starts both at 1, and AbstractGateway always reports 0.

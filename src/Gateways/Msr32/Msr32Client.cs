@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
-using Siemens.WELTADOR.Framework.Exceptions;
 using Siemens.WELTADOR.Framework.Logging;
 
 namespace Siemens.WELTADOR.Framework.Gateways.Msr32
