@@ -23,7 +23,7 @@ namespace Siemens.WELTADOR.Framework
 		int					iSequenzNummer = 0;
 		XmlDocument			xdConfigData = null;
 		CM100Logger			logger;
-		string				strXSLFrame = string.Empty;
+		string				strXSLFrame = "<xsl:stylesheet version=\"1.0\" xmlns:xsl=\"http://www.w3.org/1999/XSL/Transform\"><xsl:output method=\"{0}\"/>{1}</xsl:stylesheet>";
 
 		string				strEndToken = string.Empty;
 		string				strFilterWagennummer = "''";
