@@ -198,6 +198,7 @@ namespace Siemens.WELTADOR.Framework
         /// </summary>
         void IGateway.Close()
         {
+            isConnectionOpen = false;
         }
         #endregion
 

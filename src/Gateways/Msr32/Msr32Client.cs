@@ -60,6 +60,8 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 			// Empty telegrams are dropped before logging.
 			if (args.Message == null || args.Message == String.Empty)
 				return;
+			iReceivedMessages++;
+			iReceivedBytes += stream2Xml.String2ByteArray(args.Message).Length;
 			
 			// If logging throws, the telegram is dropped and no event is raised.
 			try
@@ -86,7 +88,6 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 		}
 
 		public override event MessageReceivedEventHandler MessageReceived;
-		public override event MessageSentEventHandler MessageSent;
 		public override event ConnectionStateChangedEventHandler ConnectionStateChanged;
 
 		#region Overrides
@@ -102,10 +103,14 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 				this.isConnectionOpen = true;
 
 			readAkzMembers();
+
+			if (ConnectionStateChanged != null)
+				ConnectionStateChanged(this, new ConnectionStateChangedEventArgs(isConnectionOpen));
 		}
 
 		public override void Dispose()
 		{
+			hiddenWindow.Dispose();
 		}
 
 		public StringCollection GetMessageNames()
@@ -204,6 +209,8 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 						this.hMainWnd,
 						ref copyData);
 					logger.Info (res);
+					iSentMessages++;
+					iSentBytes += stream2Xml.String2ByteArray(Teledaten).Length;
 				}
 				finally
 				{

@@ -89,7 +89,6 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 					// For WM_COPYDATA the lParam carries the address of the sender's data block.
 					copyData = GetCopyData(m.LParam);
 					string message = Marshal.PtrToStringAnsi(copyData.lpData);
-					message = "QUITZERL50001";
 					MessageReceived(this, new HiddenWindowMessageReceivedEventArgs(message));
 					break;
 				default:
