@@ -8,9 +8,9 @@ using PlantStubs;
 using Siemens.WELTADOR.Framework;
 using Siemens.WELTADOR.Framework.Gateways.Msr32;
 
-static class Program
+public static class Program
 {
-    static int Main(string[] args)
+    public static int Main(string[] args)
     {
         if (args.Length != 3)
         {

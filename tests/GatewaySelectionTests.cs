@@ -8,7 +8,7 @@ namespace GatewayLibrary.Tests
 {
     public class GatewaySelectionTests
     {
-        static void Reset(string anlageConfigDirectory)
+        internal static void Reset(string anlageConfigDirectory)
         {
             typeof(CustomizeGateway).GetField("xdConfigData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             ProductSettings.ApplicationDataDirectory = TestConfig.ConfigDirectory;

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using log4net.Appender;
+using log4net.Repository.Hierarchy;
 using Siemens.WELTADOR.Framework;
 using Siemens.WELTADOR.Framework.Logging;
 using Xunit;
@@ -14,7 +16,10 @@ namespace GatewayLibrary.Tests
         {
             ProductSettings.ApplicationDataDirectory = TestConfig.ConfigDirectory;
             CM100Logger logger = new CM100Logger("LoggingTests");
-            logger.Client = new ClientInformation("host", "user", ClientType.MSR);
+            ClientInformation client = new ClientInformation("host", "user", ClientType.MSR);
+            logger.Client = client;
+            MemoryAppender entries = new MemoryAppender();
+            ((Logger)log4net.LogManager.GetLogger("LoggingTests").Logger).AddAppender(entries);
             Assert.Contains(logger.LoggingAppender, a => a is log4net.Appender.ConsoleAppender);
             Assert.True(logger.IsDebugEnabled && logger.IsInfoEnabled && logger.IsWarnEnabled && logger.IsErrorEnabled && logger.IsFatalEnabled);
 
@@ -39,6 +44,8 @@ namespace GatewayLibrary.Tests
             Assert.Contains("WARN  LoggingTests - Warnung 8", text);
             Assert.Contains("ERROR LoggingTests - Senden : Timeout", text);
             Assert.Contains("FATAL LoggingTests - Abbruch 9", text);
+            object entry = entries.GetEvents()[0].MessageObject;
+            Assert.Same(client, entry.GetType().GetProperty("Client").GetValue(entry));
         }
 
         [Fact]

@@ -15,6 +15,10 @@ namespace GatewayLibrary.Tests
             Assert.Equal(TestConfig.ConfigDirectory, ProductSettings.ApplicationDataDirectory);
             Assert.Equal("Linz", ProductSettings.Anlage);
             Assert.Equal(Application.StartupPath + "\\Properties\\Linz\\", ProductSettings.AnlageDataDirectory);
+
+            ProductSettings.ApplicationDataDirectory = string.Empty;
+            Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Siemens\\InterFaceServer\\Config", ProductSettings.ApplicationDataDirectory);
+            ProductSettings.ApplicationDataDirectory = TestConfig.ConfigDirectory;
         }
     }
 }

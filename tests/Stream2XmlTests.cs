@@ -75,12 +75,12 @@ namespace GatewayLibrary.Tests
         [Fact]
         public void CompleteDocumentReportsEveryMissingFieldAtOnce()
         {
-            XmlDocument document = TestConfig.Xml("<Daten><Message name='QUITT'><Gewicht>1</Gewicht><Datum>2026-12-14</Datum><Wagen>1</Wagen><Art>x</Art><Rest>1</Rest></Message></Daten>");
+            XmlDocument document = TestConfig.Xml("<Daten><Message name='QUITT'><Nummer>NULL</Nummer><Gewicht>1</Gewicht><Datum>2026-12-14</Datum><Wagen>1</Wagen><Art>x</Art><Rest>1</Rest></Message></Daten>");
 
             Exception e = Assert.Throws<Exception>(() => stream2Xml.CompleteDocument(document.DocumentElement));
 
             Assert.Contains(string.Format(TracingMessages.ErrorsInMessage, "QUITT", ""), e.Message);
-            Assert.Contains(string.Format(TracingMessages.MessageFieldNotFound, "Nummer"), e.Message);
+            Assert.Contains(string.Format(TracingMessages.NullValueNotAllowed, "Nummer"), e.Message);
             Assert.Contains(string.Format(TracingMessages.MessageFieldNotFound, "Text"), e.Message);
             // an unknown plant key gives "Error"
             Assert.Equal("Erro", Field(document.DocumentElement, "Message/Anlage"));
@@ -105,7 +105,7 @@ namespace GatewayLibrary.Tests
             stream2Xml.MessageFromDataSet(TestConfig.Wagons(), output, "WAGENLISTE");
 
             XmlElement message = output.DocumentElement;
-            Assert.Equal("0|2|200002|27|NULL", string.Join("|", new[] { Field(message, "Seq"), Field(message, "Anzahl"), Field(message, "Wagennummer"), Field(message, "Summe"), Field(message, "Status") }));
+            Assert.Equal("0|2|200002|27|NULL|Y", string.Join("|", new[] { Field(message, "Seq"), Field(message, "Anzahl"), Field(message, "Wagennummer"), Field(message, "Summe"), Field(message, "Status"), Field(message, "Quelle") }));
             XmlNodeList axles = message.SelectNodes("Message[@name='ACHSLISTE']");
             Assert.Equal(2, axles.Count);
             Assert.Equal("1:400 2:900", Field(axles[0], "Index") + ":" + Field(axles[0], "Last") + " " + Field(axles[1], "Index") + ":" + Field(axles[1], "Last"));
