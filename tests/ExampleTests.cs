@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Xunit;
 
 namespace GatewayLibrary.Tests
@@ -10,23 +8,13 @@ namespace GatewayLibrary.Tests
         public void ExamplePrintsBothDirections()
         {
             GatewaySelectionTests.Reset(string.Empty);
-            TextWriter previous = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            int exitCode;
-            try
-            {
-                exitCode = Program.Main(new[] { "4711", "24500", "QUITT004711NO" });
-            }
-            finally
-            {
-                Console.SetOut(previous);
-            }
+            int exitCode = 0;
+            string output = TestConfig.ConsoleOutput(() => exitCode = Program.Main(new[] { "4711", "24500", "QUITT004711NO" }));
 
             Assert.Equal(0, exitCode);
-            Assert.Contains("Plant received (BsId 101): AUFTRAG004711025", output.ToString());
+            Assert.Contains("Plant received (BsId 101): AUFTRAG004711025", output);
             Assert.Contains("MessageReceived: <Message name=\"QUITT\" direction=\"receive\"><Kennung>QUITT</Kennung><Wagennummer>004711</Wagennummer>" +
-                "<Status oldValue=\"NO\">abgelehnt</Status></Message>", output.ToString());
+                "<Status oldValue=\"NO\">abgelehnt</Status></Message>", output);
         }
     }
 }

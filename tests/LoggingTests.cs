@@ -23,22 +23,14 @@ namespace GatewayLibrary.Tests
             Assert.Contains(logger.LoggingAppender, a => a is log4net.Appender.ConsoleAppender);
             Assert.True(logger.IsDebugEnabled && logger.IsInfoEnabled && logger.IsWarnEnabled && logger.IsErrorEnabled && logger.IsFatalEnabled);
 
-            TextWriter previous = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            try
+            string text = TestConfig.ConsoleOutput(() =>
             {
                 logger.Debug("eins");
                 logger.InfoFormat("Telegramm {0} von {1}", 7, "MSR");
                 logger.WarnFormat("Warnung {0}", 8);
                 logger.Error("Senden", new Exception("Timeout"));
                 logger.FatalFormat("Abbruch {0}", 9);
-            }
-            finally
-            {
-                Console.SetOut(previous);
-            }
-            string text = output.ToString();
+            });
             Assert.Contains("DEBUG LoggingTests - eins", text);
             Assert.Contains("INFO  LoggingTests - Telegramm 7 von MSR", text);
             Assert.Contains("WARN  LoggingTests - Warnung 8", text);

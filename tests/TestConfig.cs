@@ -23,6 +23,23 @@ namespace GatewayLibrary.Tests
             return config;
         }
 
+        /// <summary>What the action writes to the console.</summary>
+        public static string ConsoleOutput(Action action)
+        {
+            TextWriter previous = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(previous);
+            }
+            return output.ToString();
+        }
+
         public static XmlDocument Xml(string text)
         {
             XmlDocument document = new XmlDocument();
