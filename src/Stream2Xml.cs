@@ -415,6 +415,7 @@ namespace Siemens.WELTADOR.Framework
 				if (strTemp2 != cuttedMessage && strTemp2 != wrongMessage)
 				{
 					logger.WarnFormat("Das Parsen der Meldung war nicht erfolgreich: \r\n {0}", strTemp2);
+					isParsingErrorOccurred = true;
 				}
 				return 0;
 			}

@@ -51,6 +51,12 @@ namespace GatewayLibrary.Tests
 
             Assert.Null(stream2Xml.ParseMessage("MSR", "XYZ123"));
             Assert.Null(stream2Xml.ParseMessage("ESDIS", Telegram));
+
+            // a field that fails its pattern marks the last telegram; the next good one clears the mark
+            stream2Xml.ParseMessage("MSR", "WAGEN123456013  XD10700");
+            Assert.True(stream2Xml.IsParsingErrorOccurred);
+            stream2Xml.ParseMessage("MSR", Telegram);
+            Assert.False(stream2Xml.IsParsingErrorOccurred);
         }
 
         static XmlDocument Quittung()
