@@ -145,8 +145,8 @@ namespace Siemens.WELTADOR.Framework
 				{
 					xe = (xdGatewayNode.SelectSingleNode(strGatewayType) ) as XmlElement;
 					// The attribute is spelled "activ". Only the exact, case-sensitive value "yes"
-					// activates the gateway; anything else, or a missing attribute, gives false.
-					strSystemTypeActive = xe.GetAttribute ("activ");
+					// activates the gateway; anything else, or a missing attribute or element, gives false.
+					strSystemTypeActive = (xe != null) ? xe.GetAttribute ("activ") : string.Empty;
 					if ( strSystemTypeActive == "yes" )
 						bSelect = true;
 				}

@@ -120,6 +120,8 @@ namespace Siemens.WELTADOR.Framework
 			strXpath = string.Format("MessageList[@interface='{0}']//Message[@name='{1}']/ToMessage", strSystem, strMessageName);
 
 			XmlNode xnConfigContainer = xdConfigData.DocumentElement.SelectSingleNode(strXpath);
+			if (xnConfigContainer == null)
+				return string.Empty;
 
 			//Antworten
 			strXMLData = string.Empty;
@@ -441,8 +443,8 @@ namespace Siemens.WELTADOR.Framework
 					{
 						// checkCount names a field that has already been parsed in this message,
 						// and its value gives the expected number of repetitions. Any other count
-						// aborts the whole part with 0, which drops it together with its fields
-						// already added to the root.
+						// marks a parsing error and aborts the whole part with 0, which drops it
+						// together with its fields already added to the root.
 						XmlNode xnTemp3 = xeMessageRoot.SelectSingleNode(strMinCnt);
 						if (xnTemp3 != null)
 						{
@@ -452,26 +454,29 @@ namespace Siemens.WELTADOR.Framework
 					}
 
 					int iCnt = 0;
-					// A child Message block repeats as long as it keeps matching. Each match is
-					// appended and parsing continues after it. The failed final attempt is never
-					// appended.
+					// A child Message block repeats as long as it keeps matching and consuming
+					// text. Each match is appended and parsing continues after it. The failed final
+					// attempt, or one that consumes nothing, is never appended.
 					do
 					{
 						xnTemp = xmlDoc.ImportNode(xnTemp2, false);
 						iRet = this.parseMessagePart(xmlTemp, (XmlElement) xnTemp, strMessage, iNewStart);
 
-						if (iRet > 0)
+						if (iRet > iNewStart)
 						{
 							xnTemp = xeMessageRoot.AppendChild(xnTemp);
 							iNewStart = iRet;
 							iCnt++;
 						}
+						else
+							iRet = 0;
 					} while (iRet > 0);
 
 					// Min Anzahl vorhanden ?
 					if (iMinCount > 0 && iCnt != iMinCount)
 					{
 						// Nicht gut, ab hier war wohl Manip. am Paket
+						isParsingErrorOccurred = true;
 						return 0;
 					}
 				}
@@ -700,7 +705,7 @@ namespace Siemens.WELTADOR.Framework
 							string strSourceTable = strSource.Substring(0, iPunkt);
 							string strSourceTemp = strSource.Substring(iPunkt + 1);
 
-							if( ! dsInputMessage.Tables.Contains(strTableName))
+							if( ! dsInputMessage.Tables.Contains(strSourceTable))
 							{
 								throw new Exception(string.Format("Der angegebene Tabellenname fuer ({0}) existiert nicht im übergebenen DataSet", strName));
 							}
@@ -1273,14 +1278,14 @@ namespace Siemens.WELTADOR.Framework
 									try
 									{
 										iTemp = Convert.ToInt32(strValue);
-										strValue = iTemp.ToString(strFormat, DateTimeFormatInfo.InvariantInfo);
+										strValue = iTemp.ToString(strFormat, NumberFormatInfo.InvariantInfo);
 									}
 									catch (FormatException)
 									{
 										// Text that is not a number is sent as 0 in the configured
 										// format. An OverflowException is not caught here.
 										iTemp = 0;
-										strValue = iTemp.ToString(strFormat, DateTimeFormatInfo.InvariantInfo);
+										strValue = iTemp.ToString(strFormat, NumberFormatInfo.InvariantInfo);
 									}
 									break;
 	
@@ -1350,7 +1355,7 @@ namespace Siemens.WELTADOR.Framework
 									}
 
 									// Zahlen immer im Invariant-Zahlenformat schreiben
-									strValue = iTemp.ToString(strFormat, DateTimeFormatInfo.InvariantInfo);
+									strValue = iTemp.ToString(strFormat, NumberFormatInfo.InvariantInfo);
 
 									break;
 
@@ -1687,6 +1692,7 @@ namespace Siemens.WELTADOR.Framework
 						{
 							strErrorMsg = string.Format("Die Tabelle {0} des DataSets {1} enthält keine Spalte {2}", row.Table.TableName, row.Table.DataSet.DataSetName, strTarget);
 							logger.Debug(strErrorMsg);
+							throw new Exception(strErrorMsg);
 						}
 						enTargetType = row.Table.Columns[strTarget].DataType;
 

@@ -34,11 +34,12 @@ namespace GatewayLibrary.Tests
         public void PlantConfigFolderWinsAndDecides()
         {
             Reset(Folder("<GatewayConfig><system name='MSR'><gateway activ='no'/></system>" +
-                "<system name='ARTIS'><gateway activ='yes'/></system><system name='OTHER'><gateway activ='yes'/></system></GatewayConfig>"));
+                "<system name='ARTIS'><gateway activ='yes'/></system><system name='OTHER'><gateway activ='yes'/></system><system name='KULTU'/></GatewayConfig>"));
             Assert.False(CustomizeGateway.SelectGateway("MSR"));
             Assert.True(CustomizeGateway.SelectGateway("ARTIS"));
             Assert.False(CustomizeGateway.SelectGateway("ESDIS"));
             Assert.False(CustomizeGateway.SelectGateway("OTHER"));
+            Assert.False(CustomizeGateway.SelectGateway("KULTU"));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
@@ -41,7 +42,8 @@ namespace GatewayLibrary.Tests
                 List<MessageEventArgs> received = new List<MessageEventArgs>();
                 gateway.ConnectionStateChanged += (sender, args) => states.Add(args.IsOpen);
                 gateway.MessageSent += (sender, args) => sent.Add(args);
-                gateway.MessageReceived += (sender, args) => received.Add(args);
+                MessageReceivedEventHandler record = (sender, args) => received.Add(args);
+                gateway.MessageReceived += record;
 
                 gateway.Open();
                 Assert.True(gateway.IsConnectionOpen);
@@ -66,6 +68,16 @@ namespace GatewayLibrary.Tests
                 Assert.Null(received[1].AsXml);
                 Assert.Equal(2, gateway.ReceivedMessages);
                 Assert.Equal(26, gateway.ReceivedBytes);
+
+                // a subscriber that throws gets the telegram once; with no subscriber nothing is thrown
+                MessageReceivedEventHandler failing = (sender, args) => { throw new InvalidOperationException(); };
+                gateway.MessageReceived += failing;
+                Assert.Throws<InvalidOperationException>(() => plant.SendTelegram("WAGEN123456013  1D10700"));
+                Assert.Equal(3, received.Count);
+                gateway.MessageReceived -= failing;
+                gateway.MessageReceived -= record;
+                plant.SendTelegram("XYZ");
+                Assert.Equal(4, gateway.ReceivedMessages);
 
                 ((IGateway)gateway).Close();
                 Assert.False(gateway.IsConnectionOpen);

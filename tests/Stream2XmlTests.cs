@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Data;
+using System.Threading.Tasks;
 using System.Xml;
 using Siemens.WELTADOR.Framework;
 using Xunit;
@@ -43,8 +44,15 @@ namespace GatewayLibrary.Tests
             Assert.Single(stream2Xml.ParseMessage("MSR", Telegram).DocumentElement.SelectNodes("Message"));
             stream2Xml.EndToken = string.Empty;
 
-            // a block whose checkCount field names more repetitions than follow is dropped
+            // a block whose checkCount field names more repetitions than follow is dropped and marks a parsing error
             Assert.Empty(stream2Xml.ParseMessage("MSR", "WAGEN123456013  1D305001200D10700").DocumentElement.SelectNodes("Message"));
+            Assert.True(stream2Xml.IsParsingErrorOccurred);
+
+            // a repeated block that matches without consuming text ends the repetition
+            Task<XmlDocument> parse = Task.Run(() => stream2Xml.ParseMessage("MSR", "LISTE12x"));
+            Assert.True(parse.Wait(10000));
+            Assert.Equal("12", Field(parse.Result.DocumentElement, "Message[@name='WERT']/Ziffern"));
+            Assert.Single(parse.Result.DocumentElement.SelectNodes("Message"));
 
             // "use" parses by another receive message's definition
             Assert.Equal("654321", Field(stream2Xml.ParseMessage("MSR", "WAGEX654321013  1D10700").DocumentElement, "Wagennummer"));

@@ -73,18 +73,22 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 				return;
 			}
 
+			MessageEventArgs eventArgs;
 			try
 			{
 				XmlDocument document = stream2Xml.ParseMessage(strSystemName, args.Message);
 				// A parse that yields no child elements raises no event.
-				if (document.DocumentElement.ChildNodes.Count != 0)
-                    MessageReceived(this, new MessageEventArgs(strSystemName, args.Message, document));
+				if (document.DocumentElement.ChildNodes.Count == 0)
+					return;
+				eventArgs = new MessageEventArgs(strSystemName, args.Message, document);
 			}
 			catch 
 			{
 				// On a parse failure the raw text is still forwarded, without a document.
-				MessageReceived(this, new MessageEventArgs(strSystemName, args.Message));
+				eventArgs = new MessageEventArgs(strSystemName, args.Message);
 			}
+			if (MessageReceived != null)
+				MessageReceived(this, eventArgs);
 		}
 
 		public override event MessageReceivedEventHandler MessageReceived;

@@ -75,8 +75,8 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 		}
 
 		/// <summary>
-		/// Only WM_COPYDATA is handled here and it is not passed to DefWndProc; all other messages
-		/// get default processing.
+		/// Only WM_COPYDATA is handled here and it is not passed on; all other messages go to the
+		/// form's own processing.
 		/// </summary>
 		protected override void WndProc(ref Message m)
 		{
@@ -92,7 +92,7 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 					MessageReceived(this, new HiddenWindowMessageReceivedEventArgs(message));
 					break;
 				default:
-					DefWndProc(ref m);
+					base.WndProc(ref m);
 					break;
 			}
 		}
