@@ -203,7 +203,7 @@ namespace Siemens.WELTADOR.Framework
 			XPathNavigator xnav = xdTemp.CreateNavigator();
 
 			xctTranslater = new XslCompiledTransform();
-			xctTranslater.Load((XmlReader) xtrStyleSheet, null, new XmlUrlResolver());
+			xctTranslater.Load(xtrStyleSheet, null, new XmlUrlResolver());
 
 
 			using(strWriter = new StringWriter())
@@ -902,7 +902,7 @@ namespace Siemens.WELTADOR.Framework
 			xnav = xdMessageData.CreateNavigator();
 
 			xctTranslater = new XslCompiledTransform();
-			xctTranslater.Load((XmlReader) xtrStyleSheet, null, new XmlUrlResolver());
+			xctTranslater.Load(xtrStyleSheet, null, new XmlUrlResolver());
 
 			using(strWriter = new StringWriter())
 			{
