@@ -104,10 +104,9 @@ namespace Siemens.WELTADOR.Framework
             isConnectionOpen = false;
 
             xdConfig = xdGatewayConfig;
-            string strXPath = strSystemNameXPath;
             // A missing SystemName element yields null here. The catch below turns that into an
             // empty name instead of failing construction.
-            XmlElement xeSytemName = xdConfig.DocumentElement.SelectSingleNode(strXPath) as XmlElement;
+            XmlElement xeSytemName = xdConfig.DocumentElement.SelectSingleNode(strSystemNameXPath) as XmlElement;
             try
             {
                 strSystemName  = xeSytemName.InnerText;
@@ -245,8 +244,7 @@ namespace Siemens.WELTADOR.Framework
 			Send (strMessageName, strMessage);
 
             //log message
-            string cLog = $"Die gesendete Nachricht: {strMessage}";
-            logger.Info(cLog);
+            logger.Info($"Die gesendete Nachricht: {strMessage}");
 
 			// Handlers receive the original document, already extended by the Message element.
 			if (MessageSent != null)
@@ -273,8 +271,7 @@ namespace Siemens.WELTADOR.Framework
 			sr.Close ();
 
             //log message
-            string cLog = "Die zu sendenden Originaldaten: " + xdData.OuterXml;
-		    logger.Info(cLog);
+            logger.Info("Die zu sendenden Originaldaten: " + xdData.OuterXml);
 
             // jetzt die Daten in das Partnerformat umwandeln
             XmlDocument xdStream = new XmlDocument ();

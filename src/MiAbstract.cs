@@ -116,8 +116,7 @@ namespace Siemens.WELTADOR.Framework
             isConnectionOpen = false;
 
             xdConfig = xdGatewayConfig;
-            string strXPath = strSystemNameXPath;
-            XmlElement xeSytemName = xdConfig.DocumentElement.SelectSingleNode(strXPath) as XmlElement;
+            XmlElement xeSytemName = xdConfig.DocumentElement.SelectSingleNode(strSystemNameXPath) as XmlElement;
             try
             {
               strSystemName  = xeSytemName.InnerText;

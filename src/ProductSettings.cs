@@ -131,8 +131,7 @@ namespace Siemens.WELTADOR.Framework
 					var rootfilePath = new System.Text.RegularExpressions.Regex(@".*\\VICOS_CM_100\\").Match(System.Windows.Forms.Application.StartupPath).Value;
 					// "Wels" maps to folder prefix 02 and every other installation to 03, e.g.
 					// "03_Graz".
-					var path = $"{rootfilePath}03_ЦBB\\{(Anlage == "Wels"  ? "02": "03")}_{Anlage}\\04_Development\\Config{Anlage}\\";
-					return path;
+					return $"{rootfilePath}03_ЦBB\\{(Anlage == "Wels"  ? "02": "03")}_{Anlage}\\04_Development\\Config{Anlage}\\";
 				}
 				else
 				{

@@ -64,7 +64,6 @@ namespace Siemens.WELTADOR.Framework
 			string			strXpath;
 			XmlNode			xnConfig;
 			XmlNode			xnMessageData;
-			string			strXMLData;
 
 			if (this.xdConfigData == null)
 			{
@@ -93,9 +92,7 @@ namespace Siemens.WELTADOR.Framework
 			}
 
 			//umwandeln
-			strXMLData = convertToMessagePart(xnMessageData, xnConfig, strStyleSheetName);
-
-			return strXMLData;
+			return convertToMessagePart(xnMessageData, xnConfig, strStyleSheetName);
 		}
 
 		/// <summary>
@@ -176,7 +173,6 @@ namespace Siemens.WELTADOR.Framework
 			StringWriter	strWriter;
 
 			string			strTranslatedMessage;
-			string			strSubMessage;
 			string			strXpath;
 			XmlNode			xnStylesheet;
 			XmlNodeList		xnlNachrichten;
@@ -234,8 +230,7 @@ namespace Siemens.WELTADOR.Framework
 					return string.Empty;
 				}
 
-				strSubMessage = convertToMessagePart(xnTempMessage, xnNewConfig, strStyleSheetName);
-				strTranslatedMessage += strSubMessage;
+				strTranslatedMessage += convertToMessagePart(xnTempMessage, xnNewConfig, strStyleSheetName);
 			}
 
 			return strTranslatedMessage;
@@ -287,12 +282,6 @@ namespace Siemens.WELTADOR.Framework
 				// finds no configuration.
 				if (strMessage.IndexOf(strTemp) == 0)
 				{
-					string strUse = xeMessage.GetAttribute("use");
-					if (strUse != string.Empty)
-					{
-						strUse = strTemp;
-					}
-
 					strMessageName = strTemp;
 					break;
 				}
@@ -564,17 +553,7 @@ namespace Siemens.WELTADOR.Framework
 		public void MessageFromDataSet(DataSet dsInputMessage, XmlDocument xdOutputMessage, string strMessageName)
 		{
 			XmlElement				xeConfigMessage;
-			XmlNamespaceManager		xnm;
 			string					strXPath;
-
-			xnm = new XmlNamespaceManager(xdConfigData.NameTable);
-			foreach (XmlAttribute att in xdConfigData.DocumentElement.Attributes)
-			{
-				if (att.Prefix == "xmlns")
-				{
-					xnm.AddNamespace(att.LocalName, att.Value);
-				}
-			}
 
 			strXPath = string.Format(@"MessageList/Message[@name='{0}']", strMessageName);
 			xeConfigMessage = xdConfigData.DocumentElement.SelectSingleNode(strXPath) as XmlElement;
@@ -800,9 +779,6 @@ namespace Siemens.WELTADOR.Framework
 									throw new Exception(string.Format("Das Feld ({0}) ist nicht in der Tabelle ({1}) des DataSets enthalten", strSource, dtSource.TableName));
 								}
 
-								string strFieldType;
-								strFieldType = dtSource.Columns[strSource].DataType.FullName;
-
 								// DBNull is written as the literal "NULL". CompleteDocument later
 								// turns this into the default value or blanks, or reports an
 								// error.
@@ -912,9 +888,7 @@ namespace Siemens.WELTADOR.Framework
 				}
 			}
 			
-			strXpath = strWriter.ToString();
-
-			strXSLTReader = new StringReader(strXpath);
+			strXSLTReader = new StringReader(strWriter.ToString());
 			xtrStyleSheet = new XmlTextReader(strXSLTReader);
 
 			xmlRetDoc = new XmlDocument();
@@ -1165,8 +1139,7 @@ namespace Siemens.WELTADOR.Framework
 
 					getDefaultvalueAnlagenspezifisch(ref strDefault);
 
-					strAllowedNull = xeConfig.GetAttribute("length");
-					len = Convert.ToInt32(strAllowedNull);
+					len = Convert.ToInt32(xeConfig.GetAttribute("length"));
 
 					// Das Attribut setzen
 					xnTemp = xeMessage.SelectSingleNode(strName);
@@ -1175,15 +1148,7 @@ namespace Siemens.WELTADOR.Framework
 					// one exception at the end.
 					if (xnTemp == null)
 					{
-						string strDefaultFinal;
-
-						strDefaultFinal = string.Empty;
-						if (strDefaultFinal == string.Empty && strDefault != string.Empty)
-						{
-							strDefaultFinal = strDefault;
-						}
-
-						if (strDefaultFinal == string.Empty)
+						if (strDefault == string.Empty)
 						{
 							
 							strError.AppendFormat(TracingMessages.MessageFieldNotFound, strName);
@@ -1193,9 +1158,9 @@ namespace Siemens.WELTADOR.Framework
 
 						// DefaultValue ist vorhanden
 						// Also anlegen
-						strValue = strDefaultFinal;
+						strValue = strDefault;
 						xeData = xeMessage.OwnerDocument.CreateElement(strName);
-						xeData.InnerText = strDefaultFinal ;
+						xeData.InnerText = strDefault;
 						xeMessage.AppendChild(xeData);
 					}
 					else
@@ -1434,8 +1399,7 @@ namespace Siemens.WELTADOR.Framework
 
 			// Jeder anlagenspezifische Wert sieht wie folgt aus:
 			// $[Key]
-			String strRegexp = @"\$\[(?<Key>[^\]]*)\]";
-			regObject = new Regex(strRegexp);
+			regObject = new Regex(@"\$\[(?<Key>[^\]]*)\]");
 			Match = regObject.Match(strDefaultValue);
 			if (Match.Success)
 			{
@@ -1503,13 +1467,7 @@ namespace Siemens.WELTADOR.Framework
 		/// <returns></returns>
 		public byte[] String2ByteArray(string strMessage)
 		{
-			byte[]	msg;
-			Encoding oEncoding = Encoding.ASCII;
-
-			msg = oEncoding.GetBytes(strMessage);
-			oEncoding = null;
-		
-			return msg;
+			return Encoding.ASCII.GetBytes(strMessage);
 		}
 
 		/// <summary>
@@ -1520,13 +1478,7 @@ namespace Siemens.WELTADOR.Framework
 		/// <returns></returns>
 		public string ByteArray2String(byte[] message, int iCount)
 		{
-			string	strRet;
-			Encoding oEncoding = Encoding.ASCII;
-
-			strRet = oEncoding.GetString(message, 0, iCount);
-			oEncoding = null;
-		
-			return strRet;
+			return Encoding.ASCII.GetString(message, 0, iCount);
 		}
 
 		/// <summary>
@@ -1536,13 +1488,7 @@ namespace Siemens.WELTADOR.Framework
 		/// <returns></returns>
 		public string ByteArray2String(byte[] message)
 		{
-			string	strRet;
-			Encoding oEncoding = Encoding.ASCII;
-
-			strRet = oEncoding.GetString(message);
-			oEncoding = null;
-		
-			return strRet;
+			return Encoding.ASCII.GetString(message);
 		}
 
 		/// <summary>
@@ -1605,8 +1551,6 @@ namespace Siemens.WELTADOR.Framework
 			System.Type		enSourceType;
 			System.Type		enTargetType;
 
-			Exception		ex;
-			
 			object			objValue;
 
 			strName = xeMessage.GetAttribute("name");
@@ -1629,8 +1573,7 @@ namespace Siemens.WELTADOR.Framework
 				if (! dsMessage.Tables.Contains(strTableName))
 				{
 					strErrorMsg = string.Format(TracingMessages.TabelleNichtInDataset, strTableName);
-					ex = new Exception(strErrorMsg);
-					throw ex;
+					throw new Exception(strErrorMsg);
 				}
 
 				dtTemp = dsMessage.Tables[strTableName];
@@ -1663,8 +1606,7 @@ namespace Siemens.WELTADOR.Framework
 					{
 						try
 						{
-							strXPath = strSource;
-							XmlNode xn2 = xeMessage.SelectSingleNode(strXPath);
+							XmlNode xn2 = xeMessage.SelectSingleNode(strSource);
 							// When the source XPath finds no node, the resulting exception is used
 							// to fall back to a [Table.Field] lookup in the DataSet, or to the
 							// source text itself.
@@ -1826,8 +1768,7 @@ namespace Siemens.WELTADOR.Framework
 			Match		regExMatch;
 			object		objRet;
 
-			String strRegexp = @"\[(?<TableName>[^\.]*)\.(?<FieldName>[^\]]*)\]";
-			regObject = new Regex(strRegexp);
+			regObject = new Regex(@"\[(?<TableName>[^\.]*)\.(?<FieldName>[^\]]*)\]");
 			regExMatch = regObject.Match(strValue);
 
 			// wenn nicht [Table.Field] angegeben ist, wird der Wert zurück gegeben
@@ -1892,19 +1833,17 @@ namespace Siemens.WELTADOR.Framework
 				// nur testen wenn ein pattern reingelangt ist
 				if (strMessage != string.Empty && strRegexp != string.Empty)
 				{
-					StringBuilder	sbRegex = new StringBuilder(strRet.ToString());
 					Regex			regObject;
 					Match			Match;
 
 					try
 					{
-						regObject = new Regex(sbRegex.ToString());
+						regObject = new Regex(strRet.ToString());
 						Match = regObject.Match(strMessage);
 					}
 					catch
 					{
-						strTemp =  string.Format("Parsingfehler: Das Pattern {0} ist nicht gültig. Der Fehler trat auf, nachdem das Teilpattern {1} hinzugefügt wurde.", sbRegex.ToString(), strRegexp);
-						return strTemp;
+						return string.Format("Parsingfehler: Das Pattern {0} ist nicht gültig. Der Fehler trat auf, nachdem das Teilpattern {1} hinzugefügt wurde.", strRet.ToString(), strRegexp);
 					}
 
 					if (! Match.Success)
@@ -2132,9 +2071,7 @@ namespace Siemens.WELTADOR.Framework
 		{			
 			// strXSLFrame is a composite format: {0} receives the output method ("text" or "xml")
 			// and {1} the stylesheet body.
-			string strResult = string.Format(strXSLFrame, strOutputType, strXslTemplate);
-	
-			return strResult;
+			return string.Format(strXSLFrame, strOutputType, strXslTemplate);
 		}
 
 		/// <summary>

@@ -53,18 +53,16 @@ namespace Siemens.WELTADOR.Framework.Logging
                 string strLoggerXMLDatei = String.Format("{0}\\loggingConfig.xml", strFilePath);
                 if (!File.Exists(strLoggerXMLDatei))
                 {
-                    string strMessage = String.Format("Die Logdatei {0} existiert nicht", strLoggerXMLDatei);
                     // This throws before the flag is set, so the next constructor call tries
                     // again.
-                    throw new Exception(strMessage);
+                    throw new Exception(String.Format("Die Logdatei {0} existiert nicht", strLoggerXMLDatei));
                 }
                 
                 FileInfo logConfigFileInfo = new FileInfo(strLoggerXMLDatei);
                 // Configure reads the file once. Edits made while the program runs are not picked
                 // up.
                 log4net.Config.XmlConfigurator.Configure(logConfigFileInfo);
-                String sExternalAssemblyName = System.Reflection.Assembly.GetExecutingAssembly().FullName;
-                Console.WriteLine(sExternalAssemblyName);
+                Console.WriteLine(Assembly.GetExecutingAssembly().FullName);
                 // The flag is set only after configuration succeeded. If Configure throws, the
                 // flag stays false.
                 isLoggerInitialized = true;

@@ -183,9 +183,8 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 				}
 			}
 
-       String Message = String.Format("Zum MSR System gesendet: {0}", strMessage);
-       logger.Info (Message);
-				send(nAKZ, strMessage);
+			logger.Info(String.Format("Zum MSR System gesendet: {0}", strMessage));
+			send(nAKZ, strMessage);
 		}
 		#endregion
 
