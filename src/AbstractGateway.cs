@@ -106,10 +106,10 @@ namespace Siemens.WELTADOR.Framework
             xdConfig = xdGatewayConfig;
             // A missing SystemName element yields null here. The catch below turns that into an
             // empty name instead of failing construction.
-            XmlElement xeSytemName = xdConfig.DocumentElement.SelectSingleNode(strSystemNameXPath) as XmlElement;
+            XmlElement xeSystemName = xdConfig.DocumentElement.SelectSingleNode(strSystemNameXPath) as XmlElement;
             try
             {
-                strSystemName  = xeSytemName.InnerText;
+                strSystemName  = xeSystemName.InnerText;
             }
             catch (NullReferenceException)
             {

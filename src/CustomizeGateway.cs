@@ -2,7 +2,6 @@ namespace Siemens.WELTADOR.Framework
 {
 	using System;
 	using System.Xml;
-	using Siemens.WELTADOR.Framework;
 	using Siemens.WELTADOR.Framework.Logging;
 
 
@@ -49,7 +48,7 @@ namespace Siemens.WELTADOR.Framework
 			bool bSelect = false;
 
 			// The logger is created on every call with the shared "Gateways" category.
-			Siemens.WELTADOR.Framework.Logging.CM100Logger logger = new CM100Logger("Gateways");
+			CM100Logger logger = new CM100Logger("Gateways");
 
 			string applicationDataDirectory = ProductSettings.ApplicationDataDirectory;
 			string anlageConfigDirectory = ProductSettings.AnlageConfigDirectory;

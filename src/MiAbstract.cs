@@ -116,10 +116,10 @@ namespace Siemens.WELTADOR.Framework
             isConnectionOpen = false;
 
             xdConfig = xdGatewayConfig;
-            XmlElement xeSytemName = xdConfig.DocumentElement.SelectSingleNode(strSystemNameXPath) as XmlElement;
+            XmlElement xeSystemName = xdConfig.DocumentElement.SelectSingleNode(strSystemNameXPath) as XmlElement;
             try
             {
-              strSystemName  = xeSytemName.InnerText;
+              strSystemName  = xeSystemName.InnerText;
             }
             catch (NullReferenceException)
             {

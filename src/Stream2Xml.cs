@@ -322,8 +322,8 @@ namespace Siemens.WELTADOR.Framework
 			strXpath = string.Format("MessageList[@interface='{0}']/Message[(@name='{1}' and @direction='receive')]", strSystem, strMessageName);
 
 			xeMessage = this.xdConfigData.DocumentElement.SelectSingleNode(strXpath) as XmlElement;
-			// A "use" attribute redirects to the configuration of another receive message; the
-			// original name stays on the root element.
+			// A "use" attribute redirects to the configuration of another receive message, whose
+			// name and attributes the root element then takes.
 			if (xeMessage != null && xeMessage.GetAttribute("use") != string.Empty)
 			{
 				strXpath = string.Format("MessageList[@interface='{0}']/Message[(@name='{1}' and @direction='receive')]", strSystem, xeMessage.GetAttribute("use"));
@@ -516,11 +516,11 @@ namespace Siemens.WELTADOR.Framework
 
 					// An Enum mapping takes priority over allowedNull. The raw text is kept in
 					// oldValue.
-					strAllowedNull = GetEnumValue( xmlConfigElem, strTemp.Trim() );
+					string strEnumValue = GetEnumValue( xmlConfigElem, strTemp.Trim() );
 
-					if( strAllowedNull != string.Empty)
+					if( strEnumValue != string.Empty)
 					{
-						xmlTemp.InnerText = strAllowedNull;
+						xmlTemp.InnerText = strEnumValue;
 						xmlTemp.SetAttribute("oldValue", strTemp);
 					}
 					else if (strTemp.Trim() == string.Empty && bAllowedNull)
@@ -888,11 +888,8 @@ namespace Siemens.WELTADOR.Framework
 				}
 			}
 			
-			strXSLTReader = new StringReader(strWriter.ToString());
-			xtrStyleSheet = new XmlTextReader(strXSLTReader);
-
 			xmlRetDoc = new XmlDocument();
-			xmlRetDoc.Load(xtrStyleSheet);
+			xmlRetDoc.Load(new XmlTextReader(new StringReader(strWriter.ToString())));
 
 			return xmlRetDoc;
 		}
@@ -1336,10 +1333,10 @@ namespace Siemens.WELTADOR.Framework
 
 					// Enum mapping is applied after formatting, so the Case inputs must match the
 					// formatted and trimmed value.
-					strAllowedNull = GetEnumValue( xeConfig, strTemp.Trim() );
-					if( strAllowedNull != string.Empty)
+					string strEnumValue = GetEnumValue( xeConfig, strTemp.Trim() );
+					if( strEnumValue != string.Empty)
 					{
-						xeData.InnerText = strAllowedNull;
+						xeData.InnerText = strEnumValue;
 						xeData.SetAttribute("oldValue", strTemp);
 					}
 

@@ -68,9 +68,9 @@ namespace Siemens.WELTADOR.Framework.Gateways.Msr32
 		/// The pointer must reference a CopyData block that stays valid while the message is being
 		/// handled, so the struct is copied out before the handler returns.
 		/// </summary>
-		private unsafe Msr32Client.CopyData GetCopyData(IntPtr wparam)
+		private unsafe Msr32Client.CopyData GetCopyData(IntPtr lParam)
 		{
-			Msr32Client.CopyData* copyData = (Msr32Client.CopyData*)wparam.ToPointer();
+			Msr32Client.CopyData* copyData = (Msr32Client.CopyData*)lParam.ToPointer();
 			return *copyData;
 		}
 
