@@ -6,8 +6,8 @@ using System.Data.Common;
 namespace Siemens.WELTADOR.Framework
 {
     /// <summary>
-    /// Interface fr die Implementierung von CM100-Services, ber diese Schnittstelle 
-    /// knnen kaufmnnische Services allgemein mit CM100-Services genutzt werden.
+    /// Interface für die Implementierung von CM100-Services, über diese Schnittstelle 
+    /// können kaufmännische Services allgemein mit CM100-Services genutzt werden.
     /// Wird von den Klassen CmService und SqlCmService implementiert.
     /// </summary>
     public interface ICmService
@@ -19,12 +19,12 @@ namespace Siemens.WELTADOR.Framework
         DataSet ExecuteImplementation();
 
         /// <summary>
-        /// Transaktions-Klasse fr die Datenbankzugriffe
+        /// Transaktions-Klasse für die Datenbankzugriffe
         /// </summary>
         SqlTransaction Transaction { get; set; }
 
         /// <summary>
-        /// Client, ber den Service angefordert wurde.
+        /// Client, über den Service angefordert wurde.
         /// </summary>
         ClientInformation Client { get; set; }
 
@@ -36,13 +36,13 @@ namespace Siemens.WELTADOR.Framework
         bool BatchTransaction { get; }
 
         /// <summary>
-        /// Flag, um anzufordern, das alle Transaktionen des ausgefhrten Services zurckgerollt werden sollen.
-        /// Der Aufruf des Rollback der Transaktionen wird vom Framework durchgefhrt.
+        /// Flag, um anzufordern, das alle Transaktionen des ausgeführten Services zurückgerollt werden sollen.
+        /// Der Aufruf des Rollback der Transaktionen wird vom Framework durchgeführt.
         /// </summary>
         bool PleaseRollback { get; }
 
         /// <summary>
-        /// Anzahl an erlaubten Wiederholungen der Ausfhrung eines Services im Fehlerfall
+        /// Anzahl an erlaubten Wiederholungen der Ausführung eines Services im Fehlerfall
         /// </summary>
         int MaxTransactionRetries { get; }
 

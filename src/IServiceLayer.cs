@@ -6,7 +6,7 @@ using System.Globalization;
 namespace Siemens.WELTADOR.Framework
 {
     /// <summary>
-    /// Dieses Interface stellt die Funktionalitten des Service-Layers zur Verfuegung.
+    /// Dieses Interface stellt die Funktionalitäten des Service-Layers zur Verfuegung.
     /// </summary>
     public interface IServiceLayer
     {

@@ -36,9 +36,9 @@ namespace Siemens.WELTADOR.Framework.Logging
 
         /// <summary>
         /// CM100Logger-Konstruktor, relevant ist der Parameter strLoggerName, mit dessen Hilfe der entsprechende 
-        /// Eintrag in der Datei loggingConfig.xml fr die Konfiguration des Loggers gefunden werden kann
+        /// Eintrag in der Datei loggingConfig.xml für die Konfiguration des Loggers gefunden werden kann
         /// </summary>
-        /// <param name="strLoggerName">Im loggingConfig.xml gewhlter Name des einzustellenden Loggers</param> 
+        /// <param name="strLoggerName">Im loggingConfig.xml gewählter Name des einzustellenden Loggers</param> 
         public CM100Logger(string strLoggerName)
         {
             // This is read on every construction but used only on the first.
@@ -216,7 +216,7 @@ namespace Siemens.WELTADOR.Framework.Logging
         }
 
         /// <summary>
-        /// Prfen ob das Logging Level Debug aktiv ist.
+        /// Prüfen ob das Logging Level Debug aktiv ist.
         /// </summary>
         public bool IsDebugEnabled
         {
@@ -224,7 +224,7 @@ namespace Siemens.WELTADOR.Framework.Logging
         }
 
         /// <summary>
-        /// Prfen ob das Logging Level  Error aktiv ist.
+        /// Prüfen ob das Logging Level  Error aktiv ist.
         /// </summary>
         public bool IsErrorEnabled
         {
@@ -232,7 +232,7 @@ namespace Siemens.WELTADOR.Framework.Logging
         }
 
         /// <summary>
-        /// Prfen ob das Logging Level Fatal aktiv ist.
+        /// Prüfen ob das Logging Level Fatal aktiv ist.
         /// </summary>
         public bool IsFatalEnabled
         {
@@ -240,7 +240,7 @@ namespace Siemens.WELTADOR.Framework.Logging
         }
 
         /// <summary>
-        /// Prfen ob das Logging Level Info aktiv ist.
+        /// Prüfen ob das Logging Level Info aktiv ist.
         /// </summary>
         public bool IsInfoEnabled
         {
@@ -248,7 +248,7 @@ namespace Siemens.WELTADOR.Framework.Logging
         }
 
         /// <summary>
-        /// Prfen ob das Logging Level Warn aktiv ist.
+        /// Prüfen ob das Logging Level Warn aktiv ist.
         /// </summary>
         public bool IsWarnEnabled
         {
