@@ -346,12 +346,6 @@ namespace Siemens.WELTADOR.Framework
 			xdMessageData.AppendChild(xdMessageData.ImportNode(xeMessage, false));
 			xdMessageData.InsertBefore(dec, xdMessageData.DocumentElement);
 
-			if (xeMessage == null)
-			{
-				logger.DebugFormat("Stream2Xml.ParseMessage: Ein XML-Element konnte mit dem XPath Ausdruck {0} nicht in den Konfigurationsdaten gefunden werden!", strXpath);
-				return null;
-			}
-
 			isParsingErrorOccurred = false;
 			parseMessagePart(xeMessage, xdMessageData.DocumentElement, strMessage, 0);
 
